@@ -94,7 +94,7 @@ namespace SDG.Unturned
         public ushort id, health, fuel, batteryCharge;
         public VehicleAsset asset;
         public byte tireAliveMask;
-        public bool isExploded, isDead;
+        public bool isExploded, isDead, isLocked;
         public CSteamID lockedOwner;
         public uint instanceID;
         public readonly Items trunkItems = new Items();
@@ -121,6 +121,7 @@ namespace SDG.Unturned
             vehicle.batteryCharge = asset.battery;
             vehicle.tireAliveMask = byte.MaxValue;
             vehicle.lockedOwner = player.steamID;
+            vehicle.isLocked = true;
             vehicle.instanceID = ++lastInstanceID;
             vehicle.turrets = Enumerable.Range(0, asset.turrets).Select(_ => new Passenger()).ToArray();
             vehicles.Add(vehicle);

@@ -74,6 +74,8 @@ namespace Tests
         public void SaveRefusesWhatItCannotStore()
         {
             Assert.Contains("No tienes un vehiculo delante tuyo", Type("/vsave"));
+            VehicleManager.spawnLockedVehicleForPlayerV2(3, new Vector3(5, 0, 5), default, new GameObject().AddComponent<SDG.Unturned.Player>());
+            Assert.Contains("No tienes un vehiculo delante tuyo", Type("/vsave"));
 
             var truck = LoadedTruck(out _);
             Host.Player.Player.look.aim.forward = new Vector3(0, -1, 1).normalized;

@@ -133,6 +133,12 @@ namespace VehiclesSandbox.Commands
                 return;
             }
 
+            if (vehicle.isLocked && vehicle.lockedOwner != caller.CSteamID)
+            {
+                UnturnedChat.Say(caller, $"No tienes un vehiculo delante tuyo");
+                return;
+            }
+
             var items = new List<VehicleItem>();
             var barricades = new List<VehicleBarricade>();
             var turretsMags = new List<byte[]>();
