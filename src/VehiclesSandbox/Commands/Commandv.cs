@@ -75,6 +75,7 @@ namespace VehiclesSandbox.Commands
 
                 // Guardar en variable Vehicle
                 var vehicle = VehicleManager.spawnLockedVehicleForPlayerV2(vehicleData.Vehicle.vehicleId, coordenadas, player.Player.transform.rotation, player.Player);
+                player.GetComponent<ComponentPlayer>().vehicle = vehicle;
 
                 if (BarricadeManager.tryGetPlant(vehicle.transform, out byte x, out byte y, out var _, out var __))
                 {
@@ -119,8 +120,6 @@ namespace VehiclesSandbox.Commands
                 catch
                 {
                 }
-
-                player.GetComponent<ComponentPlayer>().vehicle = vehicle;
             }
             catch
             {
