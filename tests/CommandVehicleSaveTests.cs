@@ -12,10 +12,13 @@ namespace Tests
     {
         private const string Saved = "Has actualizado";
 
+        private static void StrangersBikeNear() =>
+            VehicleManager.spawnLockedVehicleForPlayerV2(3, new Vector3(5, 0, 5), default, new GameObject().AddComponent<SDG.Unturned.Player>());
+
         // The player's armoured truck (two turrets), above them, with a stranger's vehicle near; the player looks up at the truck.
         private InteractableVehicle LoadedTruck(out InteractableStorage crate)
         {
-            VehicleManager.spawnLockedVehicleForPlayerV2(3, new Vector3(5, 0, 5), default, new GameObject().AddComponent<SDG.Unturned.Player>());
+            StrangersBikeNear();
             Type("/v 2");
             var truck = VehicleManager.vehicles.Last();
             (truck.fuel, truck.health, truck.batteryCharge, truck.tireAliveMask) = (321, 654, 987, 5);
@@ -74,7 +77,7 @@ namespace Tests
         public void SaveRefusesWhatItCannotStore()
         {
             Assert.Contains("No tienes un vehiculo delante tuyo", Type("/vsave"));
-            VehicleManager.spawnLockedVehicleForPlayerV2(3, new Vector3(5, 0, 5), default, new GameObject().AddComponent<SDG.Unturned.Player>());
+            StrangersBikeNear();
             Assert.Contains("No tienes un vehiculo delante tuyo", Type("/vsave"));
 
             var truck = LoadedTruck(out _);
