@@ -174,7 +174,7 @@ namespace VehiclesSandbox.Commands
 
                     if (barricade.barricade.asset is ItemStorageAsset)
                     {
-                        var b = barricadeRegion.drops.Where(barricadeDrop => (byte)(barricadeDrop.interactable is InteractableStorage ? barricadeDrop.interactable.gameObject.transform.localPosition.ToString() == barricade.point.ToString() ? 1 : 0 : 0) > (byte)0).FirstOrDefault();
+                        var b = barricadeRegion.drops.Where(barricadeDrop => barricadeDrop.interactable is InteractableStorage && barricadeDrop.interactable.gameObject.transform.localPosition.ToString() == barricade.point.ToString()).FirstOrDefault();
                         (b?.interactable as InteractableStorage)?.items.clear();
                     }
                 }
