@@ -77,7 +77,7 @@ namespace VehiclesSandbox.Commands
                 var vehicle = VehicleManager.spawnLockedVehicleForPlayerV2(vehicleData.Vehicle.vehicleId, coordenadas, player.Player.transform.rotation, player.Player);
                 player.GetComponent<ComponentPlayer>().vehicle = vehicle;
 
-                if (BarricadeManager.tryGetPlant(vehicle.transform, out byte x, out byte y, out var _, out var __))
+                if (BarricadeManager.tryGetPlant(vehicle.transform, out byte x, out byte y, out _, out _))
                 {
                     var list = SerializationHelper.ByteArrayToObject<List<VehicleBarricade>>(vehicleData.Vehicle.barricades);
 
@@ -109,9 +109,9 @@ namespace VehiclesSandbox.Commands
                 try
                 {
                     var turretsMags = SerializationHelper.ByteArrayToObject<List<byte[]>>(vehicleData.Vehicle.turretsMag);
-                    if (!(turretsMags.ToArray().Length < 0))
+                    if (!(turretsMags.Count < 0))
                     {
-                        for (int i = 0; i < turretsMags.ToArray().Length; i++)
+                        for (int i = 0; i < turretsMags.Count; i++)
                         {
                             vehicle.turrets[i].state = turretsMags[i];
                         }
