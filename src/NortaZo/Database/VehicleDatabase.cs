@@ -32,7 +32,7 @@ namespace NortaZo.Database
             }
         }
 
-        public List<Account> GetVehicles(CSteamID Id) => Data.FindAll(x => x.Id == Id).ToList();
+        public List<Account> GetVehicles(CSteamID cSteamID) => Data.FindAll(x => x.Id == cSteamID);
         public void RemoveVehicle(CSteamID cSteamID, ushort id)
         {
             var myVehicles = GetVehicles(cSteamID);
@@ -54,22 +54,22 @@ namespace NortaZo.Database
         {
             try
             {
-                var vehicle2 = GetVehicle(cSteamID, vehicle.vehicleId);
-                if (vehicle2 == null)
+                var account = GetVehicle(cSteamID, vehicle.vehicleId);
+                if (account == null)
                     throw new Exception();
 
-                vehicle2.Vehicle = vehicle;
+                account.Vehicle = vehicle;
                 VehicleStorage.Save(Data);
             }
             catch
             {
-                var account2 = new Account
+                var newAccount = new Account
                 {
                     Id = cSteamID,
                     Vehicle = vehicle
                 };
 
-                Data.Add(account2);
+                Data.Add(newAccount);
                 VehicleStorage.Save(Data);
             }
         }
