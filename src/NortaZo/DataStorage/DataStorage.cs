@@ -26,9 +26,7 @@ namespace NortaZo.DataStorage
 
         public T Read()
         {
-            var bul = File.Exists(DataPath);
-
-            if (bul)
+            if (File.Exists(DataPath))
             {
                 string readData;
                 using (StreamReader sr = File.OpenText(DataPath))
