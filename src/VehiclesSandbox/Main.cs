@@ -16,7 +16,7 @@ namespace VehiclesSandbox
             Database = new VehicleDatabase();
             Database.Reload();
 
-            U.Events.OnPlayerDisconnected += Events_OnPlayerDisconnected; ;
+            U.Events.OnPlayerDisconnected += Events_OnPlayerDisconnected;
         }
 
         private void Events_OnPlayerDisconnected(UnturnedPlayer player)
